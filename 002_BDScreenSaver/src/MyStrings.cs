@@ -25,7 +25,7 @@ namespace BDScreenSaver
         public string BDScreenSaverOptionsDesc = "Options for the BDScreenSaver Plug-in.";
         public string BDScreenSaverTestOptionDesc = "This option is for the BDScreenSaver Plug-in.";
 
-        public MyStrings() : base() { }
+        public MyStrings() : base() { Version = VERSION; }
 
         /// <summary>
         /// Creates a strings object from a file

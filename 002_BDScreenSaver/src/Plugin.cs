@@ -23,6 +23,7 @@ namespace BDScreenSaver
                 // The host loads this resource path as its screen saver; it must match the markup
                 // name embedded in this assembly.
                 kernel.ScreenSaverUI = "resx://BDScreenSaver/BDScreenSaver.Resources/BackdropSS#BackdropSS";
+                config = new MyConfig();
                 Logger.ReportInfo("BDScreenSaver (version " + this.Version + ") Plug-in Loaded.");
             }
             catch (Exception e)

@@ -1085,7 +1085,7 @@ namespace chsMetadataProvider
                 string[] strTitleCut = new string[]{"blu-ray","blu ray","bluray","hddvd","hd-dvd","hd dvd","dvd","vcd","720p","1080p","720i","hdtv","BD"};
                 Regex[] nameMatchesNew = new [] 
                 {
-                    new Regex(@"【(?<name>[^\s]*)】"),    //例如 【终结者4】【高清版】
+                    new Regex(@"【(?<name>[^\s]*?)】"),    //例如 【终结者4】【高清版】
                     new Regex(@"(?<name>.*)\((?<year>\d{4})\)"),
                     new Regex(@"(?<name>.*)")
                  };//【华丽之约 Zardoz (1974)】【IMDb: 7.2】【豆瓣: 8.5】

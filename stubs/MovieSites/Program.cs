@@ -68,25 +68,22 @@ namespace MovieSites
             }
         }
 
-        /// <summary>Reads one request, in proxy form (GET http://host/path) or with a Host header, and answers it.</summary>
+        /// <summary>Reads one request in proxy form (GET http://host/path HTTP/1.1) and answers it.</summary>
         void Serve(TcpClient client)
         {
             using (client)
             {
                 NetworkStream stream = client.GetStream();
-                string requestLine = ReadLine(stream);
-                string host = null;
-                for (string header = ReadLine(stream); !string.IsNullOrEmpty(header); header = ReadLine(stream))
+                string[] request = ReadLine(stream).Split(' ');
+                while (ReadLine(stream).Length > 0)
                 {
-                    if (header.StartsWith("Host:", StringComparison.OrdinalIgnoreCase))
-                        host = header.Substring(5).Trim();
+                    // The headers are not needed: the request line holds the whole address.
                 }
 
                 string status = "404 Not Found", contentType = "text/plain; charset=utf-8";
                 byte[] body = Encoding.UTF8.GetBytes("Not found");
-                string[] request = (requestLine ?? "").Split(' ');
                 Uri url;
-                if (request.Length == 3 && Uri.TryCreate(request[1].StartsWith("/") ? "http://" + host + request[1] : request[1], UriKind.Absolute, out url))
+                if (request.Length == 3 && Uri.TryCreate(request[1], UriKind.Absolute, out url))
                 {
                     if (Answer(url, ref contentType, ref body))
                         status = "200 OK";

@@ -169,9 +169,8 @@ namespace chsMetadataProvider
                 }
 
                 // photo4 and photo5 capture the width and height around the "x" in the prop div.
-                // For "627x470<span>(69k)</span>", photo5 also takes the span text, so
-                // Convert.ToSingle throws and the catch returns false.
-                Regex rgPhotoLinks = new Regex("<div class=\"cover\"><a href=\"(?<photo1>[^\"]*)\"><img src=\"(?<photo2>[^\"]*)\" /></a></div>(?<photo3>[^.]*)<div class=\"prop\">(?<photo4>[^.]*)x(?<photo5>[^\"]*)</div>");
+                // For "627x470<span>(69k)</span>", photo5 takes only "470"; the span is passed over.
+                Regex rgPhotoLinks = new Regex("<div class=\"cover\"><a href=\"(?<photo1>[^\"]*)\"><img src=\"(?<photo2>[^\"]*)\" /></a></div>(?<photo3>[^.]*)<div class=\"prop\">(?<photo4>[^.]*)x(?<photo5>\\d+)[^\"]*</div>");
 
                 Match rgPhotoLinks2=rgPhotoLinks.Match(JpgCodeGB2312DoubanMoviePhoto);
 
@@ -356,13 +355,10 @@ namespace chsMetadataProvider
                             {
                                 if (chsMetadata.Attributes["name"].Value == "imdb")
                                 {
-                                    int a = chsMetadata.InnerText.Length;
-                                    // Takes the 9 characters that end one before the last,
-                                    // assuming a fixed-length id. For ".../title/tt1375666" this
-                                    // gives "tt137566", dropping the last digit; the 8-digit id in
-                                    // the sample gives "tt1339260". A value shorter than 10
-                                    // characters throws, and the catch returns null.
-                                    ImdbCodeDouban = (chsMetadata.InnerText.Substring((a-10), 9)).Trim();
+                                    // The id is the address's last segment, 7 or 8 digits after "tt",
+                                    // with or without a trailing slash.
+                                    string imdbAddress = chsMetadata.InnerText.Trim().TrimEnd('/');
+                                    ImdbCodeDouban = imdbAddress.Substring(imdbAddress.LastIndexOf('/') + 1);
                                     Logger.ReportInfo("从 douban 找到的 iMDB:" + ImdbCodeDouban);
                                 }
                             }

@@ -168,7 +168,7 @@ namespace MovieSites
                     Link("alternate", "http://movie.douban.com/subject/" + id + "/"),
                     Link("image", (string)movie.Element("cover")),
                     Attribute("name", "alt_title", (string)movie.Element("original")),
-                    Attribute("name", "imdb", "http://www.imdb.com/title/" + (string)movie.Attribute("imdb") + "/"),
+                    Attribute("name", "imdb", "http://www.imdb.com/title/" + (string)movie.Attribute("imdb")),
                     Attribute("lang", "zh_CN", (string)movie.Element("title")),
                     Attribute("lang", "en", (string)movie.Element("original")),
                     Attribute("name", "year", (string)movie.Attribute("year")),
@@ -187,7 +187,7 @@ namespace MovieSites
             return new XElement(Db + "attribute", new XAttribute(kind, name), value);
         }
 
-        /// <summary>The stills page: a cover block and a WIDTHxHEIGHT prop block per still.</summary>
+        /// <summary>The stills page: a cover block and a WIDTHxHEIGHT<span>(SIZEk)</span> prop block per still.</summary>
         static string DoubanStills(XElement movie)
         {
             StringBuilder page = new StringBuilder("<html><head><title>" + (string)movie.Element("title") + " 的剧照</title></head><body>\n<h1>剧照</h1>\n");
@@ -195,7 +195,8 @@ namespace MovieSites
             {
                 string id = (string)still.Attribute("id");
                 page.Append("<div class=\"cover\"><a href=\"http://movie.douban.com/photos/photo/" + id + "/\"><img src=\"http://img3.douban.com/view/photo/thumb/public/p"
-                    + id + ".jpg\" /></a></div>\n<div class=\"prop\">" + (string)still.Attribute("width") + "x" + (string)still.Attribute("height") + "</div>\n");
+                    + id + ".jpg\" /></a></div>\n<div class=\"prop\">" + (string)still.Attribute("width") + "x" + (string)still.Attribute("height")
+                    + "<span>(" + (string)still.Attribute("size") + "k)</span></div>\n");
             }
             return page.Append("</body></html>\n").ToString();
         }

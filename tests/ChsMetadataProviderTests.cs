@@ -87,13 +87,16 @@ namespace Tests
         }
 
         [Fact]
-        public void TmdbPlotIsUsedOnlyWhenTheEarlierOneIsUnderTenCharacters()
+        public void TmdbPlotIsUsedOnlyWhenTheEarlierOneIsUnderTenCharactersAndARegionNeedsNoGenre()
         {
-            // Douban's summary of this film is 7 characters and 7176 has no plot for it.
+            // Douban's summary of this film is 7 characters, and 7176 has a region but no genre
+            // and no plot for it.
             Movie movie = Refresh("The Shawshank Redemption (1994)").Item1;
 
             Assert.StartsWith("Two imprisoned men bond", movie.Overview);
             Assert.Equal("肖申克的救赎", movie.Name);
+            Assert.Equal(new[] { "美国" }, movie.Genres);
+            Assert.Equal(9.3f, movie.ImdbRating);
         }
 
         [Theory]
@@ -102,6 +105,7 @@ namespace Tests
         [InlineData("Inception (2010)", "inception")]
         [InlineData("Zardoz.1974.BluRay.720p.x264-CHD", "zardoz")]
         [InlineData("10.08.15.Zardoz.1974.720p.HDTV-silu", "zardoz")]
+        [InlineData("The.Shawshank.Redemption.1994.720p.BluRay-CHD", "the shawshank redemption")]
         public void FindMovieNameCleansTheFileName(string fileName, string expected)
         {
             Assert.Equal(expected, chsMovieProvider.FindMovieName(fileName));

@@ -504,7 +504,7 @@ namespace chsMetadataProvider
                         // Writers is cleared first, so a TMDB answer with no authors leaves it
                         // null rather than empty.
                         movieItem.Writers = null;
-                        foreach (XmlNode person in movieData.SelectNodes("//cast/person[@job='Author']/name"))
+                        foreach (XmlNode person in movieData.SelectNodes("//cast/person[@job='Author']"))
                         {
                             if (movieItem.Writers == null)
                                 movieItem.Writers = new List<string>();
@@ -619,7 +619,8 @@ namespace chsMetadataProvider
                 #endregion
 
                 #region 电影中文名称 与 电影年份
-                rgTitleData = new Regex("<h1>(?<moviename>[^\"]*)</h1>", RegexOptions.IgnoreCase);
+                // The name stops at the first tag, so the year span inside the h1 is left out.
+                rgTitleData = new Regex("<h1>(?<moviename>[^\"<]*)", RegexOptions.IgnoreCase);
                 Match titleData = rgTitleData.Match(myCNNameCode_7176);
 
                 if (titleData.Success)
@@ -856,8 +857,9 @@ namespace chsMetadataProvider
                     string getCountry = rdGeoList.Groups["country"].Value.Trim();
                     if (!string.IsNullOrEmpty(getCountry))
                     {
-                        // The region is added to Genres. If no genre matched earlier and Genres is
-                        // null, this throws into the catch.
+                        // The region is added to Genres, which starts empty if no genre matched.
+                        if (movieItem.Genres == null)
+                            movieItem.Genres = new List<string>();
                         movieItem.Genres.Add(getCountry);
                         Logger.ReportInfo("影片地区: " + getCountry);
                     }
@@ -1076,9 +1078,9 @@ namespace chsMetadataProvider
             else
             {
                 #region 清理文件名
-                // Only this list is cut, and it runs after ToLower, so the upper-case "BD" entry
-                // never matches.
-                string[] strTitleCut = new string[]{"blu-ray","blu ray","bluray","hddvd","hd-dvd","hd dvd","dvd","vcd","720p","1080p","720i","hdtv","BD"};
+                // Only this list is cut, and it runs after ToLower, so every entry is lower-case;
+                // " bd" starts a word, so a title such as "abduction" is not cut.
+                string[] strTitleCut = new string[]{"blu-ray","blu ray","bluray","hddvd","hd-dvd","hd dvd","dvd","vcd","720p","1080p","720i","hdtv"," bd"};
                 Regex[] nameMatchesNew = new [] 
                 {
                     new Regex(@"【(?<name>[^\s]*?)】"),    //例如 【终结者4】【高清版】
@@ -1119,11 +1121,11 @@ namespace chsMetadataProvider
 
                             if (name.Length > 4)
                             {
-                                rg = new Regex(@"(?<error>[^""]*) (?<f>\d{4})");
+                                rg = new Regex(@"(?<error>[^""]*) (?<f>\d{4}) ?$");
                                 match = rg.Match(name);
                                 if (match.Success)
                                 {
-                                    // Drops the last 5 characters, meaning the space plus year,
+                                    // The name ends with its year: drops the last 5 characters,
                                     // e.g. "zardoz 1974" becomes "zardoz".
                                     name = name.Substring(0, (name.Length - 5));
                                 }

@@ -210,7 +210,7 @@ namespace MovieSites
             StringBuilder page = new StringBuilder();
             page.Append("<html><head><title>《" + (string)movie.Element("title") + "》(" + (string)movie.Attribute("year")
                 + ")电影资料_剧情简介_演职员表 - 7176电影网</title></head><body>\n");
-            page.Append("<h1>" + (string)movie.Element("title") + "</h1> <span class=hhh2>(" + (string)movie.Attribute("year") + ")</span>\n<table>\n");
+            page.Append("<h1>" + (string)movie.Element("title") + "  <span class=hhh2>(" + (string)movie.Attribute("year") + ")</span></h1>\n<table>\n");
             page.Append(Row("片 名", "<span class=mn>" + (string)movie.Element("original") + "</span>"));
             foreach (XElement director in movie.Elements("director"))
             {
@@ -259,7 +259,7 @@ namespace MovieSites
                         movie.Elements("backdrop").Select(backdrop =>
                             new XElement("image", new XAttribute("type", "backdrop"), new XAttribute("size", "original"), new XAttribute("url", backdrop.Value)))),
                     new XElement("cast", movie.Elements("writer").Select(writer =>
-                        new XElement("person", new XAttribute("job", "Author"), new XElement("name", writer.Value))))));
+                        new XElement("person", new XAttribute("job", "Author"), new XCData(" " + writer.Value + " "))))));
             }
             return new XDeclaration("1.0", "UTF-8", null) + Environment.NewLine + results;
         }

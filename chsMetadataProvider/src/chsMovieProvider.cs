@@ -151,10 +151,10 @@ namespace chsMetadataProvider
                 #region douban的电影图片搜索
                 // Query string appended to the ".../photos" link that FetchImdbByDouban built.
                 string LinkMoviePhotoDouban = "?type=S&sortby=time&size=b"; //douban 电影搜索剧照                 
-                string JpgCodeGB2312DoubanMoviePhoto = WebFetch(urlPhotos + LinkMoviePhotoDouban, Encoding.UTF8);
+                string photoPage = WebFetch(urlPhotos + LinkMoviePhotoDouban, Encoding.UTF8);
                 #endregion
 
-                if (JpgCodeGB2312DoubanMoviePhoto == null) //控制如果没有页面可以打开 , 就退出这个函数
+                if (photoPage == null) //控制如果没有页面可以打开 , 就退出这个函数
                 {
                     Logger.ReportInfo("无法打开 douban 剧照下载页面.");
                     return false;
@@ -162,7 +162,7 @@ namespace chsMetadataProvider
 
                 // Pages that load but lack the word 剧照 ("stills") are not the photo listing and
                 // are ignored.
-                if (!JpgCodeGB2312DoubanMoviePhoto.Contains("剧照")) //控制如果没有页面可以打开 , 就退出这个函数
+                if (!photoPage.Contains("剧照")) //控制如果没有页面可以打开 , 就退出这个函数
                 {
                     Logger.ReportInfo("没有打开正确的 douban 剧照下载页面.");
                     return false;
@@ -172,31 +172,31 @@ namespace chsMetadataProvider
                 // For "627x470<span>(69k)</span>", photo5 takes only "470"; the span is passed over.
                 Regex rgPhotoLinks = new Regex("<div class=\"cover\"><a href=\"(?<photo1>[^\"]*)\"><img src=\"(?<photo2>[^\"]*)\" /></a></div>(?<photo3>[^.]*)<div class=\"prop\">(?<photo4>[^.]*)x(?<photo5>\\d+)[^\"]*</div>");
 
-                Match rgPhotoLinks2=rgPhotoLinks.Match(JpgCodeGB2312DoubanMoviePhoto);
+                Match photoLink=rgPhotoLinks.Match(photoPage);
 
                 
-                if (rgPhotoLinks2.Success)
+                if (photoLink.Success)
                 {
 
-                    while(rgPhotoLinks2.Success)
+                    while(photoLink.Success)
                         {
-                        string a = rgPhotoLinks2.Groups["photo2"].Value.Replace("thumb", "raw").Trim(); //抓取 Movie Backdrop
+                        string rawPhotoUrl = photoLink.Groups["photo2"].Value.Replace("thumb", "raw").Trim(); //抓取 Movie Backdrop
                         //获取到的图片尺寸 , char 630x470
-                        float width= Convert.ToSingle(rgPhotoLinks2.Groups["photo4"].Value.Trim());
-                        float height = Convert.ToSingle(rgPhotoLinks2.Groups["photo5"].Value.Trim());
+                        float width= Convert.ToSingle(photoLink.Groups["photo4"].Value.Trim());
+                        float height = Convert.ToSingle(photoLink.Groups["photo5"].Value.Trim());
                         // For 627x470 the ratio is about 1.33, which is kept; portrait or panorama
                         // shots fall outside 1.3 to 2.0 and are skipped.
-                        float AspRatio = width/ height;
-                        if (AspRatio < 1.3 || AspRatio > 2.0)
+                        float aspectRatio = width/ height;
+                        if (aspectRatio < 1.3 || aspectRatio > 2.0)
                             {
                             Logger.ReportInfo("当前剧照纵横比有问题.");
-                                rgPhotoLinks2 = rgPhotoLinks2.NextMatch(); 
+                                photoLink = photoLink.NextMatch(); 
                                 continue;
                             }
                         else
                             {
-                            movieItem.BackdropImagePaths.Add(a);
-                            rgPhotoLinks2 = rgPhotoLinks2.NextMatch();     
+                            movieItem.BackdropImagePaths.Add(rawPhotoUrl);
+                            photoLink = photoLink.NextMatch();     
                             }
                     }
                     
@@ -268,22 +268,22 @@ namespace chsMetadataProvider
             string URLDoubanRest = "http://api.douban.com/movie/subjects?start-index=1&max-results=1&alt=atom&apikey=YOUR_DOUBAN_API_KEY&q=";
 
             // The title is UTF-8 percent-encoded so Chinese characters survive in the query.
-            string DoubanData = URLDoubanRest + HttpUtility.UrlEncode(movieName, Encoding.UTF8);
-            Logger.ReportInfo("从 douban 搜索 iMDB:" +DoubanData.ToString());
+            string doubanSearchUrl = URLDoubanRest + HttpUtility.UrlEncode(movieName, Encoding.UTF8);
+            Logger.ReportInfo("从 douban 搜索 iMDB:" +doubanSearchUrl.ToString());
             #endregion
 
-            XmlDocument chsItem = xmlFetch(DoubanData);
+            XmlDocument searchResult = xmlFetch(doubanSearchUrl);
 
-            if (chsItem != null)
+            if (searchResult != null)
             {
-                XmlNodeList chsNodes = chsItem.GetElementsByTagName("entry");
-                if (chsNodes.Count == 0)
+                XmlNodeList entries = searchResult.GetElementsByTagName("entry");
+                if (entries.Count == 0)
                 {
                     Logger.ReportInfo("douban 页面中没有找到搜索结果条目.");
                     return null;
                 }
 
-                XmlNodeList chsMetadataList = chsNodes.Item(0).ChildNodes;
+                XmlNodeList chsMetadataList = entries.Item(0).ChildNodes;
 
                 foreach (XmlNode chsMetadata in chsMetadataList)
                 {
@@ -368,7 +368,7 @@ namespace chsMetadataProvider
 
                 return ImdbCodeDouban;               
 
-            }//end of if (chsItem != null)
+            }//end of if (searchResult != null)
 
            else //no iMDB from douban.com
            {
@@ -564,14 +564,14 @@ namespace chsMetadataProvider
 
                 #region 7176电影搜索
                 //搜索URL是 http://www.7176.com/title/tt2234155
-                string www_7176_com = "http://www.7176.com/title/" + iMDB;
-                Logger.ReportInfo("影视信息网址:" + www_7176_com.ToString());
+                string movieUrl = "http://www.7176.com/title/" + iMDB;
+                Logger.ReportInfo("影视信息网址:" + movieUrl.ToString());
                 #endregion
 
-                string myCNNameCode_7176 = WebFetch(www_7176_com, System.Text.Encoding.GetEncoding("GB2312"));
-                if (myCNNameCode_7176 == null)
+                string moviePage = WebFetch(movieUrl, System.Text.Encoding.GetEncoding("GB2312"));
+                if (moviePage == null)
                 {
-                    Logger.ReportInfo("未能从 7176 获得影视信息." + myCNNameCode_7176);
+                    Logger.ReportInfo("未能从 7176 获得影视信息." + moviePage);
                     return false;
                 }
 
@@ -607,8 +607,8 @@ namespace chsMetadataProvider
 
                 #region 到达电影页面时候的确认
                 Regex rgTitleData = new Regex("<TITLE>(?<title>[^\"]*)</TITLE>", RegexOptions.IgnoreCase);
-                Match titlepage = rgTitleData.Match(myCNNameCode_7176);
-                String pageTitle = titlepage.Groups["title"].Value;
+                Match titleMatch = rgTitleData.Match(moviePage);
+                String pageTitle = titleMatch.Groups["title"].Value;
                 // A real film page title contains 电影资料 ("film information"); other pages are
                 // rejected before any field is written.
                 if (!pageTitle.Contains("电影资料")) //判断获取的网站是否确实满足搜索要求
@@ -621,12 +621,12 @@ namespace chsMetadataProvider
                 #region 电影中文名称 与 电影年份
                 // The name stops at the first tag, so the year span inside the h1 is left out.
                 rgTitleData = new Regex("<h1>(?<moviename>[^\"<]*)", RegexOptions.IgnoreCase);
-                Match titleData = rgTitleData.Match(myCNNameCode_7176);
+                Match h1Match = rgTitleData.Match(moviePage);
 
-                if (titleData.Success)
+                if (h1Match.Success)
                 {
                     //字符串清理
-                    string movieCnName = titleData.Groups["moviename"].Value.Trim();
+                    string movieCnName = h1Match.Groups["moviename"].Value.Trim();
 
                     // The h1 text is used only if it contains a Chinese character, so an
                     // English-only heading keeps the douban name.
@@ -639,18 +639,18 @@ namespace chsMetadataProvider
 
                 //<h1>爱达荷州少年的异国情缘  <span class=hhh2>(1991)</span></h1>
                 rgTitleData = new Regex("<span class=hhh2>\\((?<year>[^\"]*)\\)</span>", RegexOptions.IgnoreCase);
-                Match catchMovieYearFile = rgTitleData.Match(myCNNameCode_7176);
+                Match yearMatch = rgTitleData.Match(moviePage);
 
-                if (catchMovieYearFile.Success)
+                if (yearMatch.Success)
                 {
                     //字符串清理
-                    string movieFileYear = catchMovieYearFile.Groups["year"].Value.Trim();
+                    string movieYear = yearMatch.Groups["year"].Value.Trim();
 
-                    if (!string.IsNullOrEmpty(movieFileYear)) //字符串不为空count>0
+                    if (!string.IsNullOrEmpty(movieYear)) //字符串不为空count>0
                     {
                         // int.Parse throws if the parentheses hold anything but digits, which ends
                         // parsing here.
-                        int getYear = int.Parse(movieFileYear);
+                        int getYear = int.Parse(movieYear);
                         movieItem.ProductionYear = getYear;
                         Logger.ReportInfo("设置 7176 年份: " + movieItem.ProductionYear.ToString());
                     }
@@ -662,7 +662,7 @@ namespace chsMetadataProvider
                 #region 从页面上获得 片名
                 string stringOriMovieName = "片 名：</span></div></td><td colspan=2><span class=mn>(?<oriname>[^\"]*)</span>";//获得 片名,但是区分不了年份相同的两个电影
                 Regex rgOriName = new Regex(stringOriMovieName, RegexOptions.IgnoreCase);
-                Match result_oriName = rgOriName.Match(myCNNameCode_7176);
+                Match result_oriName = rgOriName.Match(moviePage);
 
                 if (result_oriName.Success) //判断是否正确提取信息
                 {
@@ -683,17 +683,17 @@ namespace chsMetadataProvider
                 string strDirector =
                     "www.7176.com/name/(?<directorurl>[^.]*)>(?<directorfullname>[^.]*)</a><font";
                 Regex rdDirector = new Regex(strDirector, RegexOptions.IgnoreCase);
-                Match rdDirectorList = rdDirector.Match(myCNNameCode_7176);
+                Match directorMatch = rdDirector.Match(moviePage);
                 // Directors are replaced only when at least one match is found; otherwise the
                 // existing list stays.
-                if (rdDirectorList.Success)
+                if (directorMatch.Success)
                 {
                     movieItem.Directors = null;
                     movieItem.Directors= new List<string>();
-                    while (rdDirectorList.Success)
+                    while (directorMatch.Success)
                     {
-                        string directorName = rdDirectorList.Groups["directorfullname"].Value;
-                        string URLDirector = "http://www.7176.com/name/" + rdDirectorList.Groups["directorurl"].Value;
+                        string directorName = directorMatch.Groups["directorfullname"].Value;
+                        string URLDirector = "http://www.7176.com/name/" + directorMatch.Groups["directorurl"].Value;
                         string content;
                         {
                             #region 导演中文名
@@ -706,16 +706,16 @@ namespace chsMetadataProvider
                             {
                                 // For "布莱恩·辛格 Bryan Singer" the text before the first space, the
                                 // Chinese name, is kept. Names with no Chinese are kept whole.
-                                int blank1 = directorName.Trim().IndexOf(" ");
+                                int firstBlank = directorName.Trim().IndexOf(" ");
                                 if (hasHanzi(directorName))
                                 {
-                                    if (blank1 == -1)
+                                    if (firstBlank == -1)
                                     {
                                         content = directorName.Trim();
                                     }
                                     else
                                     {
-                                        content = directorName.Trim().Substring(0, blank1);//获取中文名
+                                        content = directorName.Trim().Substring(0, firstBlank);//获取中文名
                                     }
                                 }
                                 else
@@ -746,7 +746,7 @@ namespace chsMetadataProvider
                             #endregion
                         }
 
-                        rdDirectorList = rdDirectorList.NextMatch();
+                        directorMatch = directorMatch.NextMatch();
                     }
                 }
                 #endregion
@@ -756,16 +756,16 @@ namespace chsMetadataProvider
                 //www.7176.com/name/nm0000017/">休·杰克曼</a><font color=#098005> 饰&nbsp; 罗根/金刚狼 </font>
                 String stractors= "<a href=(?<actorurl>[^.]*)>(?<actorfullname>[^.]*)</a> </td><td > ....</td><td>(?<rolename>[^.]*)</td></tr>";
                 Regex rdActors = new Regex(stractors, RegexOptions.IgnoreCase);
-                Match rdActorsList = rdActors.Match(myCNNameCode_7176);
-                if (rdActorsList.Success)
+                Match actorMatch = rdActors.Match(moviePage);
+                if (actorMatch.Success)
                 {
                     movieItem.Actors = null;
                     movieItem.Actors=new List<Actor>();
-                    while (rdActorsList.Success)
+                    while (actorMatch.Success)
                     {
-                        string actorName = rdActorsList.Groups["actorfullname"].Value;
-                        string URLActor = "http://www.7176.com/" + rdActorsList.Groups["actorurl"].Value;
-                        string roleName = rdActorsList.Groups["rolename"].Value.Trim();
+                        string actorName = actorMatch.Groups["actorfullname"].Value;
+                        string URLActor = "http://www.7176.com/" + actorMatch.Groups["actorurl"].Value;
+                        string roleName = actorMatch.Groups["rolename"].Value.Trim();
                         {
                             #region 演员中文姓名
                             string content = null;
@@ -775,21 +775,21 @@ namespace chsMetadataProvider
                             }
                             else
                             {
-                                int blank1 = actorName.Trim().IndexOf(" ");
+                                int firstBlank = actorName.Trim().IndexOf(" ");
                                 if (hasHanzi(actorName))
                                 {
-                                    if (blank1 == -1)
+                                    if (firstBlank == -1)
                                     { 
                                        content =  actorName.Trim(); 
                                         actorName.Trim(); 
                                     }
                                     else
                                     {
-                                        // blank1 comes from the trimmed string but is used on the
+                                        // firstBlank comes from the trimmed string but is used on the
                                         // untrimmed one. The unassigned Trim and Substring calls
                                         // here and nearby have no effect.
-                                        content = actorName.Substring(0, blank1).Trim();//获取中文名   
-                                        actorName.Substring(blank1, (actorName.Length - blank1)).Trim();
+                                        content = actorName.Substring(0, firstBlank).Trim();//获取中文名   
+                                        actorName.Substring(firstBlank, (actorName.Length - firstBlank)).Trim();
                                     }
                                 }
                                 else
@@ -806,12 +806,12 @@ namespace chsMetadataProvider
                             // 如果含有 / , 取第一个非空的演员名字
                                if(content.Contains("/"))
                             {
-                              string[] surnameActors = content.Split('/');
-                              for (int m = 0; m < surnameActors.Length; m++)
+                              string[] actorNames = content.Split('/');
+                              for (int m = 0; m < actorNames.Length; m++)
                                   {
-                                     if (!string.IsNullOrEmpty(surnameActors[m]))
+                                     if (!string.IsNullOrEmpty(actorNames[m]))
                                         {
-                                          content = surnameActors[m];
+                                          content = actorNames[m];
                                              break;
                                          }
                                      }
@@ -820,7 +820,7 @@ namespace chsMetadataProvider
                             }
                             #endregion
                         }
-                        rdActorsList = rdActorsList.NextMatch();
+                        actorMatch = actorMatch.NextMatch();
                     }
                 }
                 #endregion
@@ -829,32 +829,32 @@ namespace chsMetadataProvider
                 //http://www.7176.com/Sections/Genre/fantasy/">奇幻</a> </span>
                 String strGenres = "Genre/(?<genretemp>[^.]*)>(?<genre>[^.]*)</a> ";
                 Regex rdGenres = new Regex(strGenres, RegexOptions.IgnoreCase);
-                Match rdGenresList = rdGenres.Match(myCNNameCode_7176);
-                if (rdGenresList.Success)
+                Match genreMatch = rdGenres.Match(moviePage);
+                if (genreMatch.Success)
                 {
-                    List<string> strGe = new List<string>();
-                    while (rdGenresList.Success)
+                    List<string> genres = new List<string>();
+                    while (genreMatch.Success)
                     {
-                        string getGenre = rdGenresList.Groups["genre"].Value.Trim();
+                        string getGenre = genreMatch.Groups["genre"].Value.Trim();
 
                         if (!string.IsNullOrEmpty(getGenre))
                         {
-                            strGe.Add(getGenre);
+                            genres.Add(getGenre);
                         }
-                        rdGenresList = rdGenresList.NextMatch();
+                        genreMatch = genreMatch.NextMatch();
                     }
                     // Genres is replaced only when at least one genre link matches.
-                    movieItem.Genres = strGe;
+                    movieItem.Genres = genres;
                 }
                 #endregion
 
                 #region 从页面得到拍摄地区，需要加入备用地区
                 String strGeo = "><a href=http://www.7176.com/Sections/Country/(?<countrytemp>[^.]*)>(?<country>[^.]*)</a> ";
                 Regex rdGeo = new Regex(strGeo, RegexOptions.IgnoreCase);
-                Match rdGeoList = rdGeo.Match(myCNNameCode_7176);
-                if (rdGeoList.Success)
+                Match countryMatch = rdGeo.Match(moviePage);
+                if (countryMatch.Success)
                 {
-                    string getCountry = rdGeoList.Groups["country"].Value.Trim();
+                    string getCountry = countryMatch.Groups["country"].Value.Trim();
                     if (!string.IsNullOrEmpty(getCountry))
                     {
                         // The region is added to Genres, which starts empty if no genre matched.
@@ -869,15 +869,15 @@ namespace chsMetadataProvider
                 #region 从页面得到IMDB评分
                 String strImdb = "IMDb[^.]+src=\"(?<imdbratingimg>[^\"]*)\" ><b>(?<imdbrating>[^\"]*)/10</b>";
                 Regex rdImdb = new Regex(strImdb, RegexOptions.IgnoreCase);
-                Match rdImdbRating = rdImdb.Match(myCNNameCode_7176);
+                Match rdImdbRating = rdImdb.Match(moviePage);
                 if (rdImdbRating.Success)
                 {
-                    string getImdb = rdImdbRating.Groups["imdbrating"].Value.Trim();
-                    if (!string.IsNullOrEmpty(getImdb))
+                    string imdbRating = rdImdbRating.Groups["imdbrating"].Value.Trim();
+                    if (!string.IsNullOrEmpty(imdbRating))
                     {
                         // Convert.ToSingle uses the current culture, so a comma-decimal locale
                         // reads "8.6" differently or throws.
-                        float nnn = System.Convert.ToSingle(getImdb);
+                        float nnn = System.Convert.ToSingle(imdbRating);
                         movieItem.ImdbRating = nnn;
                         Logger.ReportInfo("iMDB 评分: " + movieItem.ImdbRating);
                     }
@@ -888,10 +888,10 @@ namespace chsMetadataProvider
                 // The capture stops at the first '/', so text containing one is cut short there.
                 String stroverview = "剧情介绍</h2><br>(?<overview>[^/]*)<";
                 Regex rdOverview = new Regex(stroverview, RegexOptions.IgnoreCase);
-                Match rdOverviewSmri = rdOverview.Match(myCNNameCode_7176);
-                if (rdOverviewSmri.Success)
+                Match overviewMatch = rdOverview.Match(moviePage);
+                if (overviewMatch.Success)
                 {
-                    string getOverview = rdOverviewSmri.Groups["overview"].Value;
+                    string getOverview = overviewMatch.Groups["overview"].Value;
                     if (!string.IsNullOrEmpty(getOverview))
                     {
                         //去除里面的 html 语言, 只剩下文本简介
@@ -930,9 +930,9 @@ namespace chsMetadataProvider
         {
             for (int i = 0; i <str.Length; i++)
             {
-                bool math = Regex.IsMatch(str.Substring(i, 1), "[\u4E00-\u9FA5]+");
+                bool isHanzi = Regex.IsMatch(str.Substring(i, 1), "[\u4E00-\u9FA5]+");
                 //汉字unicode编码的范围字符
-                if (math) return true;
+                if (isHanzi) return true;
             }
             return false;
         }
@@ -1022,20 +1022,20 @@ namespace chsMetadataProvider
                     WebRequest httpRequest = WebRequest.Create(url);
                     httpRequest.Timeout = 60000;
                  
-                   WebResponse movieNameData=httpRequest.GetResponse();
+                   WebResponse response=httpRequest.GetResponse();
 
                    try
                    {
-                        using (Stream TibleSource = movieNameData.GetResponseStream())
+                        using (Stream responseStream = response.GetResponseStream())
                         {
 
-                          StreamReader reader = new StreamReader(TibleSource, readEncode);
+                          StreamReader reader = new StreamReader(responseStream, readEncode);
                           return reader.ReadToEnd();
                         }
                    }
                    finally //检查是否消耗资源
                    {
-                        movieNameData.Close();
+                        response.Close();
                    }
 
                 }

@@ -81,8 +81,7 @@ namespace BDScreenSaver
                 
                 if (n < AllItems.Count)
                 {
-                    Image image = AllItems[n].BackdropImage;
-                    return image;
+                    return AllItems[n].BackdropImage;
                 }
                 else return null;
 

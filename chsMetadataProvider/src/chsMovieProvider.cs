@@ -269,7 +269,7 @@ namespace chsMetadataProvider
 
             // The title is UTF-8 percent-encoded so Chinese characters survive in the query.
             string doubanSearchUrl = URLDoubanRest + HttpUtility.UrlEncode(movieName, Encoding.UTF8);
-            Logger.ReportInfo("从 douban 搜索 iMDB:" +doubanSearchUrl.ToString());
+            Logger.ReportInfo("从 douban 搜索 iMDB:" +doubanSearchUrl);
             #endregion
 
             XmlDocument searchResult = xmlFetch(doubanSearchUrl);
@@ -565,7 +565,7 @@ namespace chsMetadataProvider
                 #region 7176电影搜索
                 //搜索URL是 http://www.7176.com/title/tt2234155
                 string movieUrl = "http://www.7176.com/title/" + iMDB;
-                Logger.ReportInfo("影视信息网址:" + movieUrl.ToString());
+                Logger.ReportInfo("影视信息网址:" + movieUrl);
                 #endregion
 
                 string moviePage = WebFetch(movieUrl, System.Text.Encoding.GetEncoding("GB2312"));
@@ -633,7 +633,7 @@ namespace chsMetadataProvider
                     if (hasHanzi(movieCnName))
                     {
                         movieItem.Name = movieCnName;
-                        Logger.ReportInfo("设置 7176 电影名: " + movieItem.Name.ToString());
+                        Logger.ReportInfo("设置 7176 电影名: " + movieItem.Name);
                     }
                 }
 
@@ -650,8 +650,7 @@ namespace chsMetadataProvider
                     {
                         // int.Parse throws if the parentheses hold anything but digits, which ends
                         // parsing here.
-                        int getYear = int.Parse(movieYear);
-                        movieItem.ProductionYear = getYear;
+                        movieItem.ProductionYear = int.Parse(movieYear);
                         Logger.ReportInfo("设置 7176 年份: " + movieItem.ProductionYear.ToString());
                     }
                 }
@@ -693,7 +692,6 @@ namespace chsMetadataProvider
                     while (directorMatch.Success)
                     {
                         string directorName = directorMatch.Groups["directorfullname"].Value;
-                        string URLDirector = "http://www.7176.com/name/" + directorMatch.Groups["directorurl"].Value;
                         string content;
                         {
                             #region 导演中文名
@@ -764,7 +762,6 @@ namespace chsMetadataProvider
                     while (actorMatch.Success)
                     {
                         string actorName = actorMatch.Groups["actorfullname"].Value;
-                        string URLActor = "http://www.7176.com/" + actorMatch.Groups["actorurl"].Value;
                         string roleName = actorMatch.Groups["rolename"].Value.Trim();
                         {
                             #region 演员中文姓名
@@ -877,8 +874,7 @@ namespace chsMetadataProvider
                     {
                         // Convert.ToSingle uses the current culture, so a comma-decimal locale
                         // reads "8.6" differently or throws.
-                        float nnn = System.Convert.ToSingle(imdbRating);
-                        movieItem.ImdbRating = nnn;
+                        movieItem.ImdbRating = System.Convert.ToSingle(imdbRating);
                         Logger.ReportInfo("iMDB 评分: " + movieItem.ImdbRating);
                     }
                 }
@@ -905,7 +901,7 @@ namespace chsMetadataProvider
                         movieItem.Overview = movieItem.Overview.Replace("\n\n", "\n");
                         movieItem.Overview = movieItem.Overview.Replace("\r\n\r\n", "\n");
 
-                        Logger.ReportInfo("7176 剧情信息: " + getOverview.ToString());
+                        Logger.ReportInfo("7176 剧情信息: " + getOverview);
 
                     }
                 }
@@ -1071,9 +1067,7 @@ namespace chsMetadataProvider
 
             if (match.Success)
             {
-                string strOne = "tt" + match.Groups["mdb"].Value.Trim();
-                name = strOne;
-                return name;
+                return "tt" + match.Groups["mdb"].Value.Trim();
             }
             else
             {
